@@ -97,7 +97,7 @@ public class CarFixer : MonoBehaviour
 
     private IEnumerator disableMovment()
     {
-        if(!ps.isPlaying)
+        if(!brokenps.isPlaying)
         {
             brokenps.Play();
         }

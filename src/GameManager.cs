@@ -58,9 +58,8 @@ public class GameManager : MonoBehaviour
             case GameStates.Playing:
 
                 currentTime -= Time.deltaTime;
-                // The custom format prints the rounded seconds as four digits around a colon, so
-                // 90 shows as "00:90".
-                timeText.text = currentTime.ToString("00:00");
+                // The rounded seconds show as minutes and seconds, so 90 shows as "01:30".
+                timeText.text = System.TimeSpan.FromSeconds(System.Math.Max(0, System.Math.Round(currentTime))).ToString(@"mm\:ss");
                 if (currentTime <= 0f)
                 {
                     // There is no way out of EndGame except pressing R to reload the scene.
@@ -88,6 +87,7 @@ public class GameManager : MonoBehaviour
     {
         scoreCarValue = 0;
         scoreManValue = 0;
+        currentTime = totalGameTime;
 
         SetScoreCar(0);
         SetScoreMan(0);
@@ -102,7 +102,6 @@ public class GameManager : MonoBehaviour
         gameState = GameStates.CountDown;
         t = 0f;
         StartCoroutine(GameCounter());
-        currentTime = totalGameTime;
 
     }
 
