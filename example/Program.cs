@@ -56,7 +56,7 @@ while ((line = System.Console.ReadLine()) != null)
 }
 
 /// <summary>
-/// Builds the scenes in code, joined as the engine's scenes join them, and tells what the match shows.
+/// Builds the scenes in code, joined as the engine joins them, and tells what the match shows.
 /// </summary>
 public static class Scenes
 {
@@ -86,8 +86,11 @@ public static class Scenes
 
         var camera = new GameObject("Camera");
         camera.transform.position = new Vector3(0f, 6f, -15f);
-        noise = camera.AddComponent<CinemachineBasicMultiChannelPerlin>();
-        camera.AddComponent<ScreenShake>().VirtualCamera = camera.AddComponent<CinemachineFreeLook>();
+        var freeLook = camera.AddComponent<CinemachineFreeLook>();
+        var rig = Child("MiddleRig", camera, Vector3.zero);
+        freeLook.rigs[1] = rig.AddComponent<CinemachineVirtualCamera>();
+        noise = rig.AddComponent<CinemachineBasicMultiChannelPerlin>();
+        camera.AddComponent<ScreenShake>().VirtualCamera = freeLook;
 
         var giantObject = new GameObject("Giant");
         giantObject.AddComponent<CharacterController>();
@@ -100,6 +103,7 @@ public static class Scenes
         var carObject = new GameObject("Car");
         carObject.transform.position = new Vector3(10f, 0f, 0f);
         carObject.AddComponent<Collider>();
+        Child("Wheel", carObject, Vector3.zero).AddComponent<Collider>();
         carObject.AddComponent<Rigidbody>();
         car = carObject.AddComponent<CarFixer>();
         car.ps = carObject.AddComponent<ParticleSystem>();

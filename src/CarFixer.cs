@@ -17,7 +17,7 @@ public class CarFixer : MonoBehaviour
 
     private Coroutine fixCoro;
 
-    private bool disabled = false;
+    [HideInInspector] public bool disabled = false;
     private float disabledTime = 4f;
 
     private void Start()
@@ -70,11 +70,9 @@ public class CarFixer : MonoBehaviour
             // GetComponent, not GetComponentInParent: the collider must sit on the same object as
             // GiantController.
             var enemy = col.GetComponent<GiantController>();
-            if(enemy)
+            if(enemy && !enemy.disabled)
             {
                 enemy.Stun();
-                // Points are added even if the giant is already stunned, since Stun then returns
-                // without effect.
                 manager.SetScoreCar(100);
             }
         }

@@ -29,7 +29,7 @@ public class GiantController : MonoBehaviour
 
     private Coroutine attackCoro;
 
-    private bool disabled = false;
+    [HideInInspector] public bool disabled = false;
     private float disabledTime = 4f;
 
     private void Start()
@@ -122,7 +122,7 @@ public class GiantController : MonoBehaviour
         foreach (var col in cols)
         {
             var breakObj = col.GetComponentInParent<Break>();
-            if(breakObj)
+            if(breakObj && breakObj.enabled)
             {
                 breakObj.BreakObject();
                 manager.SetScoreMan(150);
@@ -146,14 +146,14 @@ public class GiantController : MonoBehaviour
         foreach (var col in cols)
         {
             var breakObj = col.GetComponentInParent<Break>();
-            if (breakObj)
+            if (breakObj && breakObj.enabled)
             {
                 breakObj.BreakObject();
                 manager.SetScoreMan(150);
             }
 
             var carfix = col.GetComponentInParent<CarFixer>();
-            if(carfix)
+            if(carfix && !carfix.disabled)
             {
                 carfix.Stun();
                 manager.SetScoreMan(250);

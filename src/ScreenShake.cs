@@ -20,9 +20,9 @@ public class ScreenShake : MonoBehaviour {
 
         if (VirtualCamera != null)
         {
-            // The noise component is looked up on the FreeLook object itself. If it is absent, no
+            // The noise component is looked up on the FreeLook's middle rig. If it is absent, no
             // shake occurs.
-            virtualCameraNoise = VirtualCamera.GetComponent<CinemachineBasicMultiChannelPerlin>();
+            virtualCameraNoise = VirtualCamera.GetRig(1).GetCinemachineComponent<CinemachineBasicMultiChannelPerlin>();
         }
 
     }

@@ -15,10 +15,21 @@ namespace TMPro
 namespace Cinemachine
 {
     /// <summary>
-    /// The orbiting camera; the camera's own object holds it.
+    /// The orbiting camera; its rigs are top, middle and bottom.
     /// </summary>
     public class CinemachineFreeLook : UnityEngine.Component
     {
+        public CinemachineVirtualCamera[] rigs = new CinemachineVirtualCamera[3];
+
+        public CinemachineVirtualCamera GetRig(int i) => rigs[i];
+    }
+
+    /// <summary>
+    /// A rig camera; its object holds its noise.
+    /// </summary>
+    public class CinemachineVirtualCamera : UnityEngine.Component
+    {
+        public T GetCinemachineComponent<T>() => GetComponent<T>();
     }
 
     /// <summary>

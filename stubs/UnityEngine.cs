@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine, which no registry serves: only the members that src/ calls, plus
-// the frame loop, scene loading and keys that a host (example/) drives. It renders nothing.
+// Stand-in for the Unity engine, which no registry serves: only the members that src/ calls, and a
+// frame loop that a host (example/) drives. It renders nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,7 +20,7 @@ public class Object
 }
 
 /// <summary>
-/// An object of the scene: a name, an active flag and its components, a Transform first.
+/// An object of the scene: a name, an active flag and components, a Transform first.
 /// </summary>
 public class GameObject : Object
 {
@@ -217,7 +217,7 @@ public struct Vector3
 }
 
 /// <summary>
-/// A rotation; Euler turns z degrees about z, then x about x, then y about y, as the engine does.
+/// A rotation; Euler turns about z, then x, then y, as the engine does.
 /// </summary>
 public struct Quaternion
 {
@@ -238,7 +238,7 @@ public struct Quaternion
 
     private static Quaternion Turn(float ax, float ay, float az, float degrees)
     {
-        double half = degrees * Mathf.Deg2Rad / 2f;
+        double half = degrees * Math.PI / 360;
         float s = (float)Math.Sin(half);
         return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
     }
@@ -277,7 +277,6 @@ public struct Quaternion
 public static class Mathf
 {
     public const float Rad2Deg = 57.29578f;
-    public const float Deg2Rad = 0.01745329f;
 
     public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
     public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
@@ -305,7 +304,7 @@ public static class Time
 public enum KeyCode { C, R, T, Period, Slash }
 
 /// <summary>
-/// Keys and axes as the host sets them: pressed holds this frame's keys and is emptied after it.
+/// Keys and axes as the host sets them; pressed is emptied after each frame.
 /// </summary>
 public static class Input
 {
@@ -369,8 +368,7 @@ public class CharacterController : Collider
 }
 
 /// <summary>
-/// A body that the loop moves by its velocity, with gravity, until it lies on the ground. An
-/// explosion adds a velocity away from the point lowered by upwardsModifier, fading out at the radius.
+/// A body that the loop moves by its velocity, with gravity, until it lies on the ground.
 /// </summary>
 public class Rigidbody : Component
 {
@@ -424,8 +422,7 @@ public static class Engine
         objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<T>().ToList();
 
     /// <summary>
-    /// Awake, then Start, then Update, then the coroutines that are due, then the bodies; a scene
-    /// that was loaded is built at the end, and its Awake and Start run at once.
+    /// Awake, Start, Update, due coroutines, bodies; then a loaded scene is built and woken.
     /// </summary>
     public static void Frame(float deltaTime)
     {

@@ -121,6 +121,7 @@ public class GameTests
     {
         Play();
         Run(4.2f, KeyCode.C);
+        Run(1.3f, KeyCode.Period);
         Run(1.5f, KeyCode.Slash);
         Assert.True(Broken(0) && Broken(1));
         Assert.False(Broken(2));
@@ -202,7 +203,7 @@ public class GameTests
         Run(0.2f, KeyCode.C);
         Assert.Equal("0100", Manager.scoreCar.text);
         Run(1.1f, KeyCode.C);
-        Assert.Equal("0200", Manager.scoreCar.text);
+        Assert.Equal("0100", Manager.scoreCar.text);
         Assert.False(Giant.anim.values.Remove("stun"));
         Assert.Equal(stunnedAt, Giant.transform.position);
         Run(0.2f);
