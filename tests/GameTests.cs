@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The game's jobs and rules, on the example's scenes and the stand-in's frame loop.
+/// The game's play and rules, on the example's scenes and the stand-in's frame loop.
 /// </summary>
 public class GameTests
 {
